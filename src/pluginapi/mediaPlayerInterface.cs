@@ -184,7 +184,7 @@ namespace MediaPlayerInterface
                             }
                         }
 
-                        if (!saved && sett != null) // make a new xml node and append it.
+                        if (!saved) // make a new xml node and append it.
                         {
                             // it's a new node!
                             XmlNode newNode = xmlDoc.CreateNode(XmlNodeType.Element, "setting", null);

@@ -80,6 +80,10 @@ namespace MediaPlayerInterface.Tests
             Assert.Equal(1, read[0].settingOrder);
             Assert.Equal(new[] { "port", "int", "8080" }, new[] { read[1].settingName, read[1].datatype, read[1].settingData });
             Assert.Equal(2, read[1].settingOrder);
+
+            string emptyFolder = pluginFolder("<settings></settings>");
+            Assert.True(MediaPlayerSettings.saveSettingsToFile(settings, emptyFolder));
+            Assert.Equal(new[] { "host", "port" }, MediaPlayerSettings.getSettingsFromFile(emptyFolder).ConvertAll(s => s.settingName));
         }
 
         [Fact]
