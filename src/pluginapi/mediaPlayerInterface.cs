@@ -93,8 +93,7 @@ namespace MediaPlayerInterface
         {
             List<MediaPlayerSetting> ms = new List<MediaPlayerSetting>();
 
-            string loc = fileName;
-            string path = Path.Combine(loc, "config.xml");
+            string path = Path.Combine(fileName, "config.xml");
             if (File.Exists(path))
             {
                 XmlDocument xmlDoc = new XmlDocument();
@@ -111,8 +110,7 @@ namespace MediaPlayerInterface
                         {
                             try
                             {
-                                String r;
-                                switch (r = xn.Name.ToLower())
+                                switch (xn.Name.ToLower())
                                 {
                                     case "datatype":
                                         mSetting.datatype = xn.InnerText;
@@ -169,11 +167,9 @@ namespace MediaPlayerInterface
                     foreach (MediaPlayerSetting setting in settings)
                     {
                         bool saved = false;
-                        XmlNode sett = null;
 
                         foreach (XmlNode n in nodeList)
                         {
-                            sett = n;
                             string sName = n.SelectSingleNode("settingname").InnerText;
                             if (sName == setting.settingName)
                             {
@@ -416,7 +412,7 @@ namespace MediaPlayerInterface
 
                 if (movie.release_date != null)
                 {
-                    this.year = ((DateTime)conv.ConvertFromString(movie.release_date)).Year; ;
+                    this.year = ((DateTime)conv.ConvertFromString(movie.release_date)).Year;
                 }
             }
             catch (Exception ex)
