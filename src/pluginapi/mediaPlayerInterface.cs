@@ -89,24 +89,24 @@ namespace MediaPlayerInterface
             settingsList = settings;
         }
 
-        public static List<MediaPlayerSetting> getSettingsFromFile(String fileName)
+        public static List<MediaPlayerSetting> getSettingsFromFile(String pluginFolder)
         {
             List<MediaPlayerSetting> ms = new List<MediaPlayerSetting>();
 
-            string path = Path.Combine(fileName, "config.xml");
+            string path = Path.Combine(pluginFolder, "config.xml");
             if (File.Exists(path))
             {
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.XmlResolver = null;
                 xmlDoc.Load(path);
-                XmlNode xmlDocObj = xmlDoc.SelectSingleNode("settings");
+                XmlNode root = xmlDoc.SelectSingleNode("settings");
 
-                foreach (XmlNode xRoot in xmlDocObj)
+                foreach (XmlNode settingNode in root)
                 {
-                    if (xRoot.Name == "setting")
+                    if (settingNode.Name == "setting")
                     {
                         MediaPlayerSetting mSetting = new MediaPlayerSetting();
-                        foreach (XmlNode xn in xRoot.ChildNodes)
+                        foreach (XmlNode xn in settingNode.ChildNodes)
                         {
                             try
                             {
@@ -148,13 +148,13 @@ namespace MediaPlayerInterface
         }
 
 
-        public static bool saveSettingsToFile(List<MediaPlayerSetting> settings, String fileName)
+        public static bool saveSettingsToFile(List<MediaPlayerSetting> settings, String pluginFolder)
         {
             bool save = false;
             #region save settings into xml
             try
             {
-                string path = Path.Combine(fileName, "config.xml");
+                string path = Path.Combine(pluginFolder, "config.xml");
                 if (File.Exists(path))// make sure it exists
                 {
                     XmlDocument xmlDoc = new XmlDocument();
